@@ -276,6 +276,9 @@ public class Detection2 : MonoBehaviour
     /// </summary>
     IEnumerator enim()
     {
+        // Update starts enim on every frame while the count holds, so b lets only the first run.
+        if (b) yield break;
+        b = true;
         yield return new WaitForSeconds(1);
         transform.rigidbody.isKinematic = true;
         audio.clip = completeSound;

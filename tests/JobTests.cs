@@ -127,6 +127,9 @@ public class JobTests
         Player.Run(3.1f);
         level.Trigger(level.Target("cars"));
         AssertSucceedsIn(level, 1.1f);
+        // Resume undoes the success path's freeze; the count still holds, but success came once.
+        level.dialogs.Btn_Resume();
+        Assert.DoesNotContain("Sound: complete", Output(() => Player.Run(1.1f)));
     }
 
     static bool CountEndsLevel(int count, int scene)
