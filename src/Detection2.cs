@@ -266,8 +266,9 @@ public class Detection2 : MonoBehaviour
 
     IEnumerator spot()
     {
+        GameObject hitTarget = targetspot;
         yield return new WaitForSeconds(3);
-        targetspot.gameObject.SetActive(false);
+        hitTarget.gameObject.SetActive(false);
     }
 
     /// <summary>
