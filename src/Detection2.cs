@@ -61,7 +61,7 @@ public class Detection2 : MonoBehaviour
 	public int lifeCount;
     private bool isCollided = false;
 	public AudioClip failSound;
-    private bool b;
+    private bool successStarted;
 
     void Start()
     {
@@ -76,7 +76,7 @@ public class Detection2 : MonoBehaviour
         GameObject.FindWithTag("pause").SetActive(true);
         levels = Application.loadedLevel;
         cam = GameObject.FindWithTag("MainCamera").camera;
-		b = false;
+		successStarted = false;
     }
     void Update()
     {
@@ -88,49 +88,49 @@ public class Detection2 : MonoBehaviour
         {
             if (Application.loadedLevel == 3 || Application.loadedLevel == 4)
             {
-                StartCoroutine("enim");
+                StartCoroutine("levelComplete");
             }
         }
         else if (counterScore == 5)
         {
             if (Application.loadedLevel == 6 || Application.loadedLevel == 7)
             {
-                StartCoroutine("enim");
+                StartCoroutine("levelComplete");
             }
         }
         else if (counterScore == 8)
         {
             if (Application.loadedLevel == 9 || Application.loadedLevel == 10)
             {
-                StartCoroutine("enim");
+                StartCoroutine("levelComplete");
             }
         }
         else if (counterScore == 10)
         {
             if (Application.loadedLevel == 12 || Application.loadedLevel == 13)
             {
-                StartCoroutine("enim");
+                StartCoroutine("levelComplete");
             }
         }
         else if (counterScore == 12)
         {
             if (Application.loadedLevel == 15)
             {
-                StartCoroutine("enim");
+                StartCoroutine("levelComplete");
             }
         }
         else if (counterScore == 15)
         {
             if (Application.loadedLevel == 16)
             {
-                StartCoroutine("enim");
+                StartCoroutine("levelComplete");
             }
         }
 
         if (TimeController.levelCompl)
         { 
             StartCoroutine (
-            "enim"
+            "levelComplete"
             );
         }
 
@@ -162,7 +162,7 @@ public class Detection2 : MonoBehaviour
         {
             rigidbody.isKinematic = true;
             col.collider.gameObject.GetComponent<CharterScript>().enabled = false;
-            StartCoroutine("enim");
+            StartCoroutine("levelComplete");
            
         }
         if (col.collider.tag == "girl2")
@@ -191,7 +191,7 @@ public class Detection2 : MonoBehaviour
         {
 
             transform.rigidbody.isKinematic = true;
-            StartCoroutine("enim");
+            StartCoroutine("levelComplete");
         }
 
         // Disabled MonoBehaviours still receive trigger messages, so the p flag is what stops this
@@ -259,7 +259,7 @@ public class Detection2 : MonoBehaviour
             gamecontrol.SetActive(false);
             transform.position = new Vector3(parkingRef4.transform.position.x, transform.position.y, parkingRef4.transform.position.z);
             transform.rotation = parkingRef4.transform.rotation;
-            StartCoroutine("enim");
+            StartCoroutine("levelComplete");
         }
 
     }
@@ -275,11 +275,11 @@ public class Detection2 : MonoBehaviour
     /// Runs one second after the trigger, then freezes time. Any later WaitForSeconds in scaled
     /// time will not finish until timeScale is set back.
     /// </summary>
-    IEnumerator enim()
+    IEnumerator levelComplete()
     {
-        // Update starts enim on every frame while the count holds, so b lets only the first run.
-        if (b) yield break;
-        b = true;
+        // Update starts this on every frame while the count holds, so only the first run goes on.
+        if (successStarted) yield break;
+        successStarted = true;
         yield return new WaitForSeconds(1);
         transform.rigidbody.isKinematic = true;
         audio.clip = completeSound;
