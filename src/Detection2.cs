@@ -48,8 +48,8 @@ public class Detection2 : MonoBehaviour
     public GameObject parking44;
     public GameObject wall2;
     public GameObject liefs;
-    private bool p2=false,p3=false,p4=false;
-    private bool p=false;
+    private bool parking3Used=false,parking2Used=false,parking4Used=false;
+    private bool parkingUsed=false;
     public static bool pizzaboy;
     public static bool c2 = false;
     public GameObject gamecontrol;
@@ -70,7 +70,7 @@ public class Detection2 : MonoBehaviour
         counterScore = 0;
         arrow2.SetActive(false);
         parked11 = false;
-        p = false;
+        parkingUsed = false;
         pizzaboy = false;
         charbost =false;
         GameObject.FindWithTag("pause").SetActive(true);
@@ -194,9 +194,9 @@ public class Detection2 : MonoBehaviour
             StartCoroutine("levelComplete");
         }
 
-        // Disabled MonoBehaviours still receive trigger messages, so the p flag is what stops this
+        // Disabled MonoBehaviours still receive trigger messages, so parkingUsed is what stops this
         // bay from running a second time after this script disables itself.
-        if (col.collider.name == "Parking" && p == false)
+        if (col.collider.name == "Parking" && parkingUsed == false)
         {
             col.collider.gameObject.SetActive(false);
             transform.rigidbody.isKinematic = true;
@@ -206,10 +206,10 @@ public class Detection2 : MonoBehaviour
             destinationPoint.SetActive(true);
             gamecontrol.SetActive(false);
             pizzaboy = true;
-            p = true;
+            parkingUsed = true;
         }
 
-        if (col.collider.name == "Parking3" && p2 == false)
+        if (col.collider.name == "Parking3" && parking3Used == false)
         {          
             // Only x and z come from the reference point. The car keeps its own height, so it is
             // not moved into or above the ground.
@@ -224,9 +224,9 @@ public class Detection2 : MonoBehaviour
             GameObject.FindWithTag("MainCamera").SendMessageUpwards("SetTar");
             parking44.SetActive(true);            
             gamecontrol.SetActive(false);
-            p2 = true;
+            parking3Used = true;
         }
-        if (col.collider.name == "Parking2" && p3 == false)
+        if (col.collider.name == "Parking2" && parking2Used == false)
         {
             transform.position = new Vector3(parkingRef2.transform.position.x, transform.position.y, parkingRef2.transform.position.z);
             transform.rotation = parkingRef2.transform.rotation;
@@ -236,9 +236,9 @@ public class Detection2 : MonoBehaviour
             arrow2.SetActive(false);
             arrow3.SetActive(true);
             col.collider.gameObject.SetActive(false);
-            p3 = true;
+            parking2Used = true;
         }
-        if (col.collider.name == "Parking4" && p4 == false)
+        if (col.collider.name == "Parking4" && parking4Used == false)
         {
             parking44.SetActive(true);
             arrow3.SetActive(false);
@@ -247,7 +247,7 @@ public class Detection2 : MonoBehaviour
             gamecontrol.SetActive(false);
             transform.position = new Vector3(parkingRef4.transform.position.x, transform.position.y, parkingRef4.transform.position.z);
             transform.rotation = parkingRef4.transform.rotation;
-            p4 = true;
+            parking4Used = true;
         }
 
         // There is no guard flag here. Deactivating the bay's collider is the only thing that
