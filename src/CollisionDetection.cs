@@ -7,14 +7,14 @@ public class CollisionDetection : MonoBehaviour {
 
 	void Start () {
 		// reset the data
-		val = false;
+		destinationReached = false;
 		val2 = false;
 	}
 
 	/// <summary>
 	/// Static: shared by every instance and kept across scene reloads, so Start clears it each run.
 	/// </summary>
-	static bool val = false;
+	static bool destinationReached = false;
 	static bool val2 = false;
 
 	void Update () {
@@ -29,12 +29,12 @@ public class CollisionDetection : MonoBehaviour {
 		if(hit.collider.name == "destination"){
 			Debug.Log(hit.collider.name);
 			// if destination is not touched before
-			if(val == false){
+			if(destinationReached == false){
 				// set cash
 				PlayerPrefs.SetInt("myCash",PlayerPrefs.GetInt("myCash") + 100);
 				tmCash.text = PlayerPrefs.GetInt("myCash").ToString();
 				// set the success value and forbid to run the same code again
-				val = true;
+				destinationReached = true;
 				// stop movement of control
 				Time.timeScale = 0;
 				 // success dialogue
