@@ -75,11 +75,11 @@ public class GameDialogs : MonoBehaviour
     /// <summary>
     /// Showing the pause dialog hides the driving pads, and closing it shows them again.
     /// </summary>
-    public void Dia_Paused(bool a)
+    public void Dia_Paused(bool show)
     {
-        paused.SetActive(a);
-        allBG.SetActive(a);
-        DisableVehControls(!a);
+        paused.SetActive(show);
+        allBG.SetActive(show);
+        DisableVehControls(!show);
     }
 
     public void Dia_GameOver()
@@ -101,11 +101,11 @@ public class GameDialogs : MonoBehaviour
     /// <summary>
     /// The argument is the pads' active state, so passing false hides them.
     /// </summary>
-    public void DisableVehControls(bool a)
+    public void DisableVehControls(bool active)
     {
-        gearpad.SetActive(a);
-        breakpad.SetActive(a);
-        racepad.SetActive(a);
+        gearpad.SetActive(active);
+        breakpad.SetActive(active);
+        racepad.SetActive(active);
     }
     public void Btn_Main()
     {
