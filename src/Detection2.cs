@@ -268,7 +268,7 @@ public class Detection2 : MonoBehaviour
     {
         GameObject hitTarget = targetspot;
         yield return new WaitForSeconds(3);
-        hitTarget.gameObject.SetActive(false);
+        hitTarget.SetActive(false);
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ using Xunit;
 // The stand-in engine's state is static, so the tests run one at a time, each on a fresh scene.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class LevelTests
 {
     static Level Open(int scene)
     {
